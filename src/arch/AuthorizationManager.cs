@@ -61,6 +61,9 @@ namespace Security.com.security.arch
 			// By Default Access Denied.
 			bool		isAllow		= false;
 
+			// Each check hands out only its own limits.
+			categorysStr = locationsStr = dateStr = "";
+
 			// An empty procedure name falls back to "class.method" as last stored in SecurityInfo,
 			// so that must be set before the call.
 			if ( storeProcedure.Equals("") )
@@ -101,8 +104,6 @@ namespace Security.com.security.arch
 					if ( !constraintStr.Equals("") )
 					{
 						isAllow = true;
-						// Constraint strings keep growing across calls on the same instance, so
-						// limits from earlier checks carry into later ones.
 						categorysStr += Parser.getCategoryConstraints();
 						locationsStr += Parser.getLocationConstraints();
 						dateStr      += Parser.getDateConstraints();

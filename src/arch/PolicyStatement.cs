@@ -24,10 +24,6 @@ namespace Security.com.security.arch
 		{
 		}
 
-		/// <summary>
-		/// This constructor fills the fields and list but not the lookup, so getPolictStatements
-		/// returns an empty table for objects built this way.
-		/// </summary>
 		public PolicyStatement ( string readPS , string writePS , string deletePS )
 		{
 			readPolictStatement    = readPS ;
@@ -37,6 +33,10 @@ namespace Security.com.security.arch
 			ps.Add( readPolictStatement );
 			ps.Add( writePolictStatement );
 			ps.Add( deletePolictStatement );
+
+			policyStatements.Add( "read" , readPS );
+			policyStatements.Add( "write" , writePS );
+			policyStatements.Add( "delete" , deletePS );
 		}
 
 		public void setReadPS( string readPS )

@@ -15,7 +15,7 @@ namespace Security.com.security.util
 		/// <summary>
 		/// One shared connection string for every lookup in this class.
 		/// </summary>
-		private static readonly string CONNECTION_STRING = "data source=YOUR_SERVER;initial catalog=ZENVATRA_POSS;user id=YOUR_USER;password=YOUR_PASSWORD;";	
+		private static readonly string CONNECTION_STRING = System.Configuration.ConfigurationManager.AppSettings[ "connectionString" ] ?? "data source=YOUR_SERVER;initial catalog=ZENVATRA_POSS;user id=YOUR_USER;password=YOUR_PASSWORD;";
 		private static readonly int CUSTOMER_CODE_BASE = 9999999;
 		/// <summary>
 		/// A single static connection is shared by all callers; Connect replaces it without closing

@@ -60,6 +60,7 @@ namespace Security.com.security.arch
 		{
 			// By Default Access Denied.
 			bool		isAllow		= false;
+			bool		isDenied	= false;
 
 			// Each check hands out only its own limits.
 			categorysStr = locationsStr = dateStr = "";
@@ -99,8 +100,7 @@ namespace Security.com.security.arch
 					Parser.start( user , userRole , ( string ) ps.getPolictStatements() [ ( string ) serachedTbl.getAccessRight()[k] ] ) ;
 					constraintStr = Parser.getRoleConstraints();
 
-					// Access is granted if any single table operation yields a role constraint;
-					// one match is enough.
+					// Access is granted only if every table operation yields a role constraint.
 					if ( !constraintStr.Equals("") )
 					{
 						isAllow = true;
@@ -108,6 +108,8 @@ namespace Security.com.security.arch
 						locationsStr += Parser.getLocationConstraints();
 						dateStr      += Parser.getDateConstraints();
 					}
+					else
+						isDenied = true;
 				}
 					
 			}
@@ -117,7 +119,7 @@ namespace Security.com.security.arch
 			this.locations    = StringHandler.toArray( locationsStr );
 			this.dates        = StringHandler.toArray( dateStr );
 
-			return isAllow;
+			return isAllow && !isDenied;
 		}
 
 		#region Cashing of Method wise operations
@@ -133,8 +135,14 @@ namespace Security.com.security.arch
 			if ( !strPrcTblOpCash.Contains( storePrcName ) )
 			{
 				SqlHelper.Connect();
-				this.strPrcTblOpCash.Add( storePrcName , SqlHelper.loadDBStrPrcOp( storePrcName ) );
-				SqlHelper.Disconnect();
+				try
+				{
+					this.strPrcTblOpCash.Add( storePrcName , SqlHelper.loadDBStrPrcOp( storePrcName ) );
+				}
+				finally
+				{
+					SqlHelper.Disconnect();
+				}
 			}
 
 			return ( ( System.Collections.ArrayList) strPrcTblOpCash[ storePrcName ] ) ;
@@ -160,8 +168,14 @@ namespace Security.com.security.arch
 				if ( !tablePolicyCash.Contains( tableName ) )
 				{
 					SqlHelper.Connect();
-					this.tablePolicyCash[ tableName ] = SqlHelper.loadDBPolicyStatemet ( tableName );
-					SqlHelper.Disconnect();
+					try
+					{
+						this.tablePolicyCash[ tableName ] = SqlHelper.loadDBPolicyStatemet ( tableName );
+					}
+					finally
+					{
+						SqlHelper.Disconnect();
+					}
 				}
 
 				// Names are returned in the same order as the procedure's table list.

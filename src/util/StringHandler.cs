@@ -54,9 +54,10 @@ namespace Security.com.security.util
 			if ( al != null )
 			{
 				for ( int i = 0 ; i < al.Count ; i++ )
-					str = str + "'" + al[i] + "'," ;
+					str = str + "'" + Convert.ToString( al[i] ).Replace( "'" , "''" ) + "'," ;
 				
-				// Drops only the final comma; an empty or null list gives an empty string.
+				// Quotes inside an item are doubled, as SQL literals need. Drops only the final comma;
+				// an empty or null list gives an empty string.
 				if ( str.Length > 0 )
 					str = str.Substring( 0 , str.Length -  1 );
 			}

@@ -40,6 +40,8 @@ namespace Security.Tests
 			procedure( "spr_Move_Stock" , "tbl_stock_a" , "read" , "[manager] category=01,02 location=L01" , "[admin]" );
 			procedure( "spr_Move_Stock" , "tbl_stock_b" , "write" , "[manager]" , "[manager] category=02 date=2026-12-01" );
 			procedure( "spr_No_Policy" , "tbl_unguarded" , "read" , null , null );
+			procedure( "spr_Read_Delete" , "tbl_read_a" , "read" , "[manager]" , "" );
+			procedure( "spr_Read_Delete" , "tbl_delete_b" , "delete" , "[manager]" , "[manager]" );
 			AuthorizationManager	manager	= new AuthorizationManager();
 
 			Assert.True( manager.getRight( "jane" , "manager" , "spr_Move_Stock" ) );
@@ -48,6 +50,7 @@ namespace Security.Tests
 			Assert.Equal( "'2026-12-01'" , manager.getDateConstraints() );
 			Assert.False( new AuthorizationManager().getRight( "jane" , "clerk" , "spr_Move_Stock" ) );
 			Assert.False( new AuthorizationManager().getRight( "jane" , "manager" , "spr_No_Policy" ) );
+			Assert.False( new AuthorizationManager().getRight( "jane" , "manager" , "spr_Read_Delete" ) );
 		}
 
 		[Fact]

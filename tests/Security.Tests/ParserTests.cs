@@ -63,6 +63,7 @@ namespace Security.Tests
 			Assert.Equal( "'01','02'" , StringHandler.toSQLString( items ) );
 			Assert.Empty( StringHandler.toArray( "" ) );
 			Assert.Equal( "" , StringHandler.toSQLString( new ArrayList() ) );
+			Assert.Equal( "'O''Neil'" , StringHandler.toSQLString( new ArrayList( new string[] { "O'Neil" } ) ) );
 		}
 	}
 }

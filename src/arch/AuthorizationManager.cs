@@ -81,13 +81,13 @@ namespace Security.com.security.arch
 			{
 				PolicyStatement	ps			= (PolicyStatement) this.tablePolicyCash[ al[j] ];
 			
-				Table							serachedTbl = null;	
+				Table							searchedTbl = null;	
 				// Finds the Table object whose name matches the policy table name; exact,
 				// case-sensitive match.
 				for ( int i = 0 ; i < ((System.Collections.ArrayList)this.strPrcTblOpCash[storeProcedure]).Count ; i++ )
-					if ( ((Table)((System.Collections.ArrayList)this.strPrcTblOpCash[storeProcedure])[i]).getName().Equals( (string) al[j] ) )
+					if ( ((Table)((System.Collections.ArrayList)this.strPrcTblOpCash[storeProcedure])[i]).getName().Equals( al[j] ) )
 					{
-						serachedTbl = (Table) ((System.Collections.ArrayList)this.strPrcTblOpCash[storeProcedure])[i];
+						searchedTbl = (Table) ((System.Collections.ArrayList)this.strPrcTblOpCash[storeProcedure])[i];
 						break;
 					}
 
@@ -95,9 +95,9 @@ namespace Security.com.security.arch
 
 				// Each operation the procedure performs on this table is checked against that
 				// operation's policy text ("read", "write" or "delete").
-				for ( int k = 0 ; k < serachedTbl.getAccessRight().Count ; k++ )
+				for ( int k = 0 ; k < searchedTbl.getAccessRight().Count ; k++ )
 				{
-					Parser.start( user , userRole , ( string ) ps.getPolictStatements() [ ( string ) serachedTbl.getAccessRight()[k] ] ) ;
+					Parser.start( user , userRole , ( string ) ps.getPolictStatements() [ searchedTbl.getAccessRight()[k] ] ) ;
 					constraintStr = Parser.getRoleConstraints();
 
 					// Access is granted only if every table operation yields a role constraint.

@@ -251,9 +251,9 @@ namespace Security.com.security.util
 			// Only the first warranty row for the serial number is used; the stock code is
 			// trimmed.
 			if(reader.Read()){
-				string msg = ( ( string ) reader[0] );
+				string stockCode = ( string ) reader[0];
 				reader.Close();
-				return msg.Trim();
+				return stockCode.Trim();
 			} else {
 				reader.Close();
 				return null;
@@ -313,8 +313,7 @@ namespace Security.com.security.util
 		// and Operations for which operations carried
 		public static System.Collections.ArrayList loadDBStrPrcOp ( string storeProcName )
 		{
-			System.Collections.ArrayList arr = new System.Collections.ArrayList();
-			arr = getTables ( storeProcName );
+			System.Collections.ArrayList arr = getTables ( storeProcName );
 			
 			string			tblName	= "";
 			string			tmpTbl	= "";

@@ -19,14 +19,14 @@ namespace Security.com.security.util
 			// throws.
 			while ( !s.Equals("") )
 			{
-				string s1 = s.Substring( 0 , index );
+				string item = s.Substring( 0 , index );
 				index ++ ;
 				// Drops the item and its comma, e.g. "a,b," becomes "b,".
-				s = s.Substring( index++ );
+				s = s.Substring( index );
 				
 				// Duplicates are skipped; first occurrence order is kept.
-				if ( !al.Contains(s1) )
-					al.Add(s1);
+				if ( !al.Contains(item) )
+					al.Add(item);
 
 				index = s.IndexOf( "," ); 
 			}

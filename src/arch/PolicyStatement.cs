@@ -8,9 +8,9 @@ namespace Security.com.security.arch
 		/// <summary>
 		/// One statement per operation, kept both as fields and in a lookup by operation name.
 		/// </summary>
-		string				readPolictStatement		= null;
-		string				writePolictStatement	= null;
-		string				deletePolictStatement   = null;
+		string				readPolicyStatement		= null;
+		string				writePolicyStatement	= null;
+		string				deletePolicyStatement   = null;
 
 		System.Collections.ArrayList ps = new System.Collections.ArrayList();
 
@@ -26,13 +26,13 @@ namespace Security.com.security.arch
 
 		public PolicyStatement ( string readPS , string writePS , string deletePS )
 		{
-			readPolictStatement    = readPS ;
-			writePolictStatement   = writePS ;
-			deletePolictStatement  = deletePS ;
+			readPolicyStatement    = readPS ;
+			writePolicyStatement   = writePS ;
+			deletePolicyStatement  = deletePS ;
 
-			ps.Add( readPolictStatement );
-			ps.Add( writePolictStatement );
-			ps.Add( deletePolictStatement );
+			ps.Add( readPolicyStatement );
+			ps.Add( writePolicyStatement );
+			ps.Add( deletePolicyStatement );
 
 			policyStatements.Add( "read" , readPS );
 			policyStatements.Add( "write" , writePS );
@@ -41,40 +41,40 @@ namespace Security.com.security.arch
 
 		public void setReadPS( string readPS )
 		{
-			this.readPolictStatement  = readPS;
+			this.readPolicyStatement  = readPS;
 			// Hashtable.Add throws if "read" is already present, so each setter may be called once
 			// per object.
 			this.policyStatements.Add( "read" , readPS );
-			ps.Add( readPolictStatement );
+			ps.Add( readPolicyStatement );
 		}
 
 		public void setWritePS( string writePS )
 		{
-			this.writePolictStatement = writePS;
+			this.writePolicyStatement = writePS;
 			this.policyStatements.Add( "write" , writePS );
-			ps.Add( writePolictStatement );
+			ps.Add( writePolicyStatement );
 		}
 
 		public void setDeletePS( string deletePS )
 		{
-			this.deletePolictStatement = deletePS;
+			this.deletePolicyStatement = deletePS;
 			this.policyStatements.Add( "delete" , deletePS );
-			ps.Add( deletePolictStatement );
+			ps.Add( deletePolicyStatement );
 		}
 
 		public string getReadPS()
 		{
-			return this.readPolictStatement;
+			return this.readPolicyStatement;
 		}
 
 		public string getWritePS( )
 		{
-			return this.writePolictStatement;
+			return this.writePolicyStatement;
 		}
 
 		public string getDeletePS()
 		{
-			return this.deletePolictStatement;
+			return this.deletePolicyStatement;
 		}
 
 		public System.Collections.Hashtable getPolictStatements()
